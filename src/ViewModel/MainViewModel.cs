@@ -44,7 +44,7 @@ namespace ScanWinUi.ViewModel
         private string _scanLog;
         private ScanConfig _scanConfig;
         private Computer _selectedComputer;
-        private List<Computer> _computers;
+        private List<Computer> _computers = new List<Computer>();
         private ObservableCollection<Computer> _filteredComputers;
         private RelayCommand _refreshCommand;
         private Enums.Filters _lastFilter;
@@ -239,6 +239,15 @@ namespace ScanWinUi.ViewModel
 
             IsSchedulerUiEnabled = true;
 
+            // A scheduled scan picked for editing comes back into the scan form.
+            if (!IsInDesignMode)
+                ViewModelLocator.Instance.TaskScheduler.EditScanRequested += TaskScheduler_EditScanRequested;
+        }
+
+        private void TaskScheduler_EditScanRequested(object sender, ScanConfig scanConfig)
+        {
+            ScanConfig = scanConfig.ShallowCopy();
+            SelectedTabIndex = 0;
         }
 
         private bool CanScheduleScan(PasswordBox passwordBox)

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using WELVAVEX.Utilities.ScanWin.Common;
 using Microsoft.Win32.TaskScheduler;
+using ScanWinUi.ThemeManager;
 
 namespace ScanWinUi.Components.TaskScheduler
 {
@@ -20,6 +21,7 @@ namespace ScanWinUi.Components.TaskScheduler
         public TaskSchedulerEditor()
         {
             InitializeComponent();
+            this.DetectThemeChanges();
         }
     }
 }
