@@ -83,7 +83,7 @@ internal static class Program
             throw new ArgumentException("No scan target given.");
 
         Directory.CreateDirectory(store);
-        using (var pipe = new NamedPipeServerStream("ScanWin", PipeDirection.In, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
+        using (var pipe = new NamedPipeServerStream("ScanWin", PipeDirection.In, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
         {
             Task.Run(async () =>
             {
