@@ -34,6 +34,8 @@ namespace ScanWinUi.Components.TaskScheduler
         private static readonly string StartInPath = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ScanWinViewer");
 
+        private static readonly XmlSerializer SavedScheduleSerializer = new XmlSerializer(typeof(SavedSchedule));
+
         private readonly IDialogService _dialogService;
         private readonly ObservableCollection<ScanConfig> _scheduledScans = new ObservableCollection<ScanConfig>();
         private Task _task;
@@ -230,8 +232,9 @@ namespace ScanWinUi.Components.TaskScheduler
             foreach (SelectableWeekDay day in ActiveDaysOfTheWeek)
                 day.IsSelected = day.Day != DaysOfTheWeek.Saturday && day.Day != DaysOfTheWeek.Sunday;
             StartTime = DateTime.Today.AddHours(22);
+            // The Task Scheduler wants the repetition to last longer than its interval.
             HourlyInterval = 1;
-            HourlyDuration = 1;
+            HourlyDuration = 2;
             ExpiryDate = DateTime.Today.AddYears(1);
             OutputFolder = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
             ExportAfterScanCompleted = false;
@@ -263,7 +266,7 @@ namespace ScanWinUi.Components.TaskScheduler
                 {
                     SavedSchedule saved;
                     using (var stream = File.OpenRead(savedPath))
-                        saved = (SavedSchedule)new XmlSerializer(typeof(SavedSchedule)).Deserialize(stream);
+                        saved = (SavedSchedule)SavedScheduleSerializer.Deserialize(stream);
                     saved.Scans.ForEach(_scheduledScans.Add);
                     OutputFolder = saved.OutputFolder;
                     ExportAfterScanCompleted = saved.ExportAfterScanCompleted;
@@ -289,7 +292,7 @@ namespace ScanWinUi.Components.TaskScheduler
 
                 var saved = new SavedSchedule { Scans = _scheduledScans.ToList(), OutputFolder = OutputFolder, ExportAfterScanCompleted = ExportAfterScanCompleted };
                 using (var stream = File.Create(Path.Combine(StartInPath, SavedScheduleName)))
-                    new XmlSerializer(typeof(SavedSchedule)).Serialize(stream, saved);
+                    SavedScheduleSerializer.Serialize(stream, saved);
 
                 DaysOfTheWeek days = ActiveDaysOfTheWeek.Where(d => d.IsSelected).Aggregate((DaysOfTheWeek)0, (all, d) => all | d.Day);
                 Register(new TaskSchedule($"Runs the {_scheduledScans.Count} scheduled ScanWin scans of {BatchName}.", days, StartTime,
