@@ -18,6 +18,15 @@ namespace ScanWinUi.Behaviors
                 typeof(DataGridBehavior),
                 new FrameworkPropertyMetadata(new List<object>()) { BindsTwoWayByDefault = true });
 
+        /// <summary>
+        /// Each grid gets a list of its own for when SelectedItems is not bound, instead of the
+        /// metadata default that all of them would share. A binding set in XAML replaces it.
+        /// </summary>
+        public DataGridBehavior()
+        {
+            SelectedItems = new List<object>();
+        }
+
         protected override void OnAttached()
         {
             base.OnAttached();

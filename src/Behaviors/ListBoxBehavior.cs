@@ -56,6 +56,12 @@ namespace ScanWinUi.Behaviors
         /// </summary>
         private static readonly DependencyProperty OnListItemChangeProperty = DependencyProperty.RegisterAttached("OnListItemChange", typeof(NotifyCollectionChangedEventHandler), typeof(ListBoxBehavior), new PropertyMetadata((PropertyChangedCallback)null));
 
+        /// <summary>
+        /// The collection that the stored handler is attached to, so that a new ItemsSource can
+        /// detach it.
+        /// </summary>
+        private static readonly DependencyProperty WatchedItemsSourceProperty = DependencyProperty.RegisterAttached("WatchedItemsSource", typeof(INotifyCollectionChanged), typeof(ListBoxBehavior), new PropertyMetadata((PropertyChangedCallback)null));
+
         private static void AutoScrollToBottomPropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
         {
             if ((bool)e.NewValue)
@@ -81,11 +87,15 @@ namespace ScanWinUi.Behaviors
         {
             if(sender is ListBox listbox)
             {
+                if (listbox.GetValue(WatchedItemsSourceProperty) is INotifyCollectionChanged watched)
+                    watched.CollectionChanged -= listbox.GetValue(OnListItemChangeProperty) as NotifyCollectionChangedEventHandler;
                 if(listbox.ItemsSource is INotifyCollectionChanged incc)
                 {
                     NotifyCollectionChangedEventHandler action = (s, args) => ScrollBottomItemIntoView(listbox);
                     listbox.SetValue(OnListItemChangeProperty, action);
+                    listbox.SetValue(WatchedItemsSourceProperty, incc);
                     incc.CollectionChanged += action;
+                    listbox.Unloaded -= Listbox_Unloaded;
                     listbox.Unloaded += Listbox_Unloaded;
                 }
             }
@@ -93,13 +103,14 @@ namespace ScanWinUi.Behaviors
 
         /// <summary>
         /// Stops watching ItemsSource and detaches the stored handler from the current collection,
-        /// then clears the stored handler.
+        /// then clears the stored handler. Loaded again, the list is watched again.
         /// </summary>
         private static void Listbox_Unloaded(object sender, RoutedEventArgs e)
         {
             if(sender is ListBox listbox)
             {
                 listbox.Unloaded -= Listbox_Unloaded;
+                listbox.Loaded += Listbox_Loaded;
                 TypeDescriptor.GetProperties(listbox)["ItemsSource"].RemoveValueChanged(listbox, ListBox_ItemsSourceChanged);
                 if(listbox.ItemsSource is INotifyCollectionChanged incc)
                 {
@@ -108,6 +119,13 @@ namespace ScanWinUi.Behaviors
                     listbox.SetValue(OnListItemChangeProperty, null);
                 }
             }
+        }
+
+        private static void Listbox_Loaded(object sender, RoutedEventArgs e)
+        {
+            var listbox = (ListBox)sender;
+            listbox.Loaded -= Listbox_Loaded;
+            AutoScrollToBottomPropertyChanged(listbox, new DependencyPropertyChangedEventArgs(AutoScrollToBottomProperty, false, GetAutoScrollToBottom(listbox)));
         }
     }
 }

@@ -71,6 +71,12 @@ namespace ScanWinUi.Helpers
                         Mode = BindingMode.OneWay
                     });
             }
+            else
+            {
+                // Already bound: the proxy does not change, so the current text takes the new
+                // casing here.
+                instance.SetCurrentValue(TextBlock.TextProperty, FormatTextCasing((string)instance.GetValue(TextBlock.TextProperty), GetCharacterCasing(instance)));
+            }
         }
 
         private static readonly DependencyProperty TextBlockProxyProperty =

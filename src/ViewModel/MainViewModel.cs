@@ -607,7 +607,8 @@ namespace ScanWinUi.ViewModel
 
         private void Scan_Stop_Command()
         {
-            // Only one stop request is sent per scan. The flag is cleared in Scanner_Completed.
+            // Only one stop request is sent per scan. The flag is cleared when a scan, import or
+            // export completes.
             if (!_cancelRequested)
             {
                 _cancelRequested = true;
@@ -761,6 +762,7 @@ namespace ScanWinUi.ViewModel
             await Refresh();
             ScanLog += "\r\nReload Complete";
             UiIsEnabled = true;
+            _cancelRequested = false;
         }
 
         private void Exporter_DoWork(object sender, DoWorkEventArgs e)
@@ -786,6 +788,7 @@ namespace ScanWinUi.ViewModel
         {
             ScanLog += "Export Complete";
             UiIsEnabled = true;
+            _cancelRequested = false;
         }
 
         void SwitchTheme()

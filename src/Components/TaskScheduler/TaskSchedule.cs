@@ -5,8 +5,8 @@ using Microsoft.Win32.TaskScheduler;
 namespace ScanWinUi.Components.TaskScheduler
 {
     /// <summary>
-    /// Immutable once constructed: every property is get-only, so a changed schedule means building
-    /// a new instance.
+    /// Every property has a public setter, because XmlSerializer writes and reads only those; the
+    /// constructor sets them all at once.
     /// </summary>
     [Serializable]
     [XmlRoot(ElementName = "TaskSchedule")]
@@ -37,36 +37,36 @@ namespace ScanWinUi.Components.TaskScheduler
         }
 
         [XmlElement(ElementName = "Description")]
-        public string Description { get; }
+        public string Description { get; set; }
 
         /// <summary>
         /// DaysOfTheWeek is a flags enum, so one value can hold several weekdays combined.
         /// </summary>
         [XmlElement(ElementName = "DaysOfTheWeek")]
-        public DaysOfTheWeek DaysOfTheWeek { get; }
+        public DaysOfTheWeek DaysOfTheWeek { get; set; }
 
         [XmlElement(ElementName = "StartTime")]
-        public DateTime StartTime { get; }
+        public DateTime StartTime { get; set; }
 
         [XmlElement(ElementName = "HourlyInterval")]
-        public int HourlyInterval { get; }
+        public int HourlyInterval { get; set; }
 
         [XmlElement(ElementName = "HourlyDuration")]
-        public int HourlyDuration { get; }
+        public int HourlyDuration { get; set; }
 
         [XmlElement(ElementName = "ExpiryDate")]
-        public DateTime ExpiryDate { get; }
+        public DateTime ExpiryDate { get; set; }
 
         [XmlElement(ElementName = "BatchName")]
-        public string BatchName { get; }
+        public string BatchName { get; set; }
 
         [XmlElement(ElementName = "StartInPath")]
-        public string StartInPath { get; }
+        public string StartInPath { get; set; }
 
         [XmlElement(ElementName = "Username")]
-        public string Username { get; }
+        public string Username { get; set; }
 
         [XmlElement(ElementName ="Password")]
-        public string Password { get; }
+        public string Password { get; set; }
     }
 }
