@@ -54,13 +54,13 @@ namespace ScanWinUi.Behaviors
         /// Holds each list's handler so that Unloaded can detach the exact delegate that was
         /// subscribed.
         /// </summary>
-        private static readonly DependencyProperty OnListItemChangeProperty = DependencyProperty.RegisterAttached("OnListItemChange", typeof(NotifyCollectionChangedEventHandler), typeof(ListBoxBehavior), new PropertyMetadata((PropertyChangedCallback)null));
+        private static readonly DependencyProperty OnListItemChangeProperty = DependencyProperty.RegisterAttached("OnListItemChange", typeof(NotifyCollectionChangedEventHandler), typeof(ListBoxBehavior), new PropertyMetadata(null));
 
         /// <summary>
         /// The collection that the stored handler is attached to, so that a new ItemsSource can
         /// detach it.
         /// </summary>
-        private static readonly DependencyProperty WatchedItemsSourceProperty = DependencyProperty.RegisterAttached("WatchedItemsSource", typeof(INotifyCollectionChanged), typeof(ListBoxBehavior), new PropertyMetadata((PropertyChangedCallback)null));
+        private static readonly DependencyProperty WatchedItemsSourceProperty = DependencyProperty.RegisterAttached("WatchedItemsSource", typeof(INotifyCollectionChanged), typeof(ListBoxBehavior), new PropertyMetadata(null));
 
         private static void AutoScrollToBottomPropertyChanged(DependencyObject depObj, DependencyPropertyChangedEventArgs e)
         {

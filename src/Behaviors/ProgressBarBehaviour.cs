@@ -10,7 +10,7 @@ namespace ScanWinUi.Behaviors
         /// No change callback is registered. The brush only takes effect where a style or template
         /// binds to it.
         /// </summary>
-        public static readonly DependencyProperty ProgressBrushProperty = DependencyProperty.RegisterAttached("ProgressBrush", typeof(Brush), typeof(ProgressBarBehaviour), new UIPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty ProgressBrushProperty = DependencyProperty.RegisterAttached("ProgressBrush", typeof(Brush), typeof(ProgressBarBehaviour), new UIPropertyMetadata(null));
 
         public static Brush GetProgressBrush(Control control) => (Brush)control.GetValue(ProgressBrushProperty);
 

@@ -41,13 +41,12 @@ namespace ScanWinUi.Helpers
 
         private static void CharacterCasingChangedCallback(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            var depObj = obj;
-            if (depObj == null)
+            if (obj == null)
             {
                 throw new InvalidOperationException();
             }
 
-            var textBlock = depObj as TextBlock;
+            var textBlock = obj as TextBlock;
             if (textBlock != null)
             {
                 ProcessTextBlockCasing(textBlock);

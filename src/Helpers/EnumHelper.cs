@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
-using System.Reflection;
 
 namespace ScanWinUi.Helpers
 {
@@ -31,7 +30,7 @@ namespace ScanWinUi.Helpers
             }
 
             var field = type.GetField(name);
-            if (field == default(FieldInfo))
+            if (field == null)
             {
                 return null;
             }
@@ -61,7 +60,7 @@ namespace ScanWinUi.Helpers
             }
 
             var field = type.GetField(name);
-            if (field == default(FieldInfo))
+            if (field == null)
             {
                 return null;
             }

@@ -13,10 +13,7 @@ namespace ScanWinUi.ThemeManager
         {
             MahApps.Metro.ThemeManager.IsThemeChanged += (sender, args) =>
             {
-                var theme = args.AppTheme;
-                var accent = args.Accent;
-
-                MahApps.Metro.ThemeManager.ChangeAppStyle(userControl.Resources, accent, theme);
+                MahApps.Metro.ThemeManager.ChangeAppStyle(userControl.Resources, args.Accent, args.AppTheme);
             };
         }
     }
