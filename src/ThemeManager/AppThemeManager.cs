@@ -19,22 +19,22 @@ namespace ScanWinUi.ThemeManager
             // An unknown enum value leaves both names empty, so the lookups below and the add
             // calls run with an empty name.
             var accentName = string.Empty;
-            var appThemaName = string.Empty;
+            var appThemeName = string.Empty;
 
             switch (applicationTheme)
             {
                 case ApplicationThemes.Light:
                     accentName = "LightAccent";
-                    appThemaName = "LightBase";
+                    appThemeName = "LightBase";
                     break;
                 case ApplicationThemes.Dark:
                     accentName = "DarkAccent";
-                    appThemaName = "DarkBase";
+                    appThemeName = "DarkBase";
                     break;
             }
 
             var accent = MahApps.Metro.ThemeManager.GetAccent(accentName);
-            var appTheme = MahApps.Metro.ThemeManager.GetAppTheme(appThemaName);
+            var appTheme = MahApps.Metro.ThemeManager.GetAppTheme(appThemeName);
 
             // MahApps only knows accents that were added to it; the first request loads the
             // dictionary from the app's Styles/Accents folder and looks it up again.
@@ -46,8 +46,8 @@ namespace ScanWinUi.ThemeManager
 
             if (appTheme == null)
             {
-                AddAppTheme(appThemaName);
-                appTheme = MahApps.Metro.ThemeManager.GetAppTheme(appThemaName);
+                AddAppTheme(appThemeName);
+                appTheme = MahApps.Metro.ThemeManager.GetAppTheme(appThemeName);
             }
 
             // CurrentTheme is set only after the style change returns, so a failed load leaves the

@@ -516,7 +516,7 @@ namespace ScanWinUi.ViewModel
 
         public RelayCommand<string> Devices_Search { get; set; }
 
-        private void Devices_Search_Command(string filterBy)
+        private void Devices_Search_Command(string searchTerm)
         {
             // A search always starts from the full device list and resets the filter selection.
             // Searching and filtering do not combine.
@@ -531,7 +531,7 @@ namespace ScanWinUi.ViewModel
                     + computer.Hardware.OperatingSystem + " " + computer.Hardware.Make + " " + computer.Hardware.Model + " " +
                     computer.Hardware.IsVirtualString + " " + computer.Hardware.Class + " " + computer.Hardware.IpAddress;
                 // An empty or null search text matches every device.
-                if ((string.IsNullOrEmpty(filterBy)) || (!string.IsNullOrEmpty(filterBy) && searchText.Contains(filterBy, StringComparison.InvariantCultureIgnoreCase)))
+                if ((string.IsNullOrEmpty(searchTerm)) || (!string.IsNullOrEmpty(searchTerm) && searchText.Contains(searchTerm, StringComparison.InvariantCultureIgnoreCase)))
                     Computers.Add(computer);
             }
         }
@@ -557,7 +557,7 @@ namespace ScanWinUi.ViewModel
 
         private void Devices_Export_Command(string filterBy)
         {
-            var openFileDialog = new SaveFileDialog
+            var saveFileDialog = new SaveFileDialog
             {
                 ValidateNames = false,
                 CheckFileExists = false,
@@ -566,15 +566,15 @@ namespace ScanWinUi.ViewModel
                 RestoreDirectory = true
             };
 
-            openFileDialog.FileName = "AutodeskProducts.xlsx";
-            openFileDialog.Filter = "Excel Files (*.xlsx)|*.xlsx|All Files (*.*)|*.*";
-            if (openFileDialog.ShowDialog() == true)
+            saveFileDialog.FileName = "AutodeskProducts.xlsx";
+            saveFileDialog.Filter = "Excel Files (*.xlsx)|*.xlsx|All Files (*.*)|*.*";
+            if (saveFileDialog.ShowDialog() == true)
             {
                 // The full save path, file name included, is handed to the exporter.
-                var folder = Path.GetFullPath(openFileDialog.FileName);
-                if ((string.IsNullOrEmpty(folder)) || !FileHelpers.ValidateBaseFileName(folder))
+                var path = Path.GetFullPath(saveFileDialog.FileName);
+                if ((string.IsNullOrEmpty(path)) || !FileHelpers.ValidateBaseFileName(path))
                 {
-                    _dialogService.ShowMessage("Error: Invalid Path " + folder);
+                    _dialogService.ShowMessage("Error: Invalid Path " + path);
                     return;
                 }
 
@@ -584,7 +584,7 @@ namespace ScanWinUi.ViewModel
                 // Disabling the UI turns off the export, import and scan commands and enables Stop
                 // until the worker completes.
                 UiIsEnabled = false;
-                _scanner.RunWorkerAsync(folder);
+                _scanner.RunWorkerAsync(path);
             }
         }
 
